@@ -182,10 +182,17 @@ namespace Sgry.Azuki.WinForms
 			end = begin + SelectedText.Length;
 		}
 
+		/// <summary>
+		/// The text box reports a new selection before its length is set, so the event is raised
+		/// here once both ends are in place.
+		/// </summary>
 		internal void SetSelection(int anchor, int caret)
 		{
+			quiet = true;
 			Select(Math.Min(anchor, caret), Math.Abs(caret - anchor));
+			quiet = false;
 			caretAtBegin = caret < anchor;
+			document.OnSelectionChanged();
 		}
 
 		public new void ScrollToCaret()

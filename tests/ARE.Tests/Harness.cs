@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ARE.Tests
+{
+	/// <summary>
+	/// Runs the program's own start-up in a fresh preference folder and reaches the parts of its
+	/// windows that the user sees.
+	/// </summary>
+	static class Harness
+	{
+		const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+		/// <summary>
+		/// Points the preference folder (~/.config/ARE under Mono) at a new temporary folder and
+		/// runs PrefTool.Setup; returns that preference folder.
+		/// </summary>
+		public static string NewPrefs()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "are-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+			Assert.True(PrefTool.Setup());
+			return Path.Combine(dir, Constants.prefID);
+		}
+
+		/// <summary>
+		/// A shown main window over fresh preferences, with the sample project in its one tab.
+		/// </summary>
+		public static MainWindow Window()
+		{
+			NewPrefs();
+			MainWindow w = new MainWindow();
+			w.Show();
+			Pump();
+			return w;
+		}
+
+		/// <summary>
+		/// Disposes the window without the closing prompts.
+		/// </summary>
+		public static void Shut(MainWindow w)
+		{
+			Set(w, "inhibitClose", false);
+			w.Dispose();
+		}
+
+		public static void Pump()
+		{
+			for (int i = 0; i < 5; i++)
+				Application.DoEvents();
+		}
+
+		public static TabControlEx Tabs(MainWindow w) { return Get<TabControlEx>(w, "TC0"); }
+		public static TabPageEx Tab(MainWindow w) { return (TabPageEx)Tabs(w).SelectedTab; }
+		public static string Status(MainWindow w, string label) { return Get<ToolStripStatusLabel>(w, label).Text; }
+
+		public static T Get<T>(object o, string name)
+		{
+			Type t = o as Type ?? o.GetType();
+			for (; t != null; t = t.BaseType) {
+				FieldInfo f = t.GetField(name, ANY);
+				if (f != null) return (T)f.GetValue(o is Type ? null : o);
+				PropertyInfo p = t.GetProperty(name, ANY);
+				if (p != null) return (T)p.GetValue(o is Type ? null : o);
+			}
+			throw new MissingMemberException(name);
+		}
+
+		public static void Set(object o, string name, object value)
+		{
+			o.GetType().GetField(name, ANY).SetValue(o, value);
+		}
+
+		public static object Call(object o, string name, params object[] args)
+		{
+			Type t = o as Type ?? o.GetType();
+			MethodInfo m = t.GetMethods(ANY).First(x => x.Name == name && x.GetParameters().Length == args.Length);
+			try {
+				return m.Invoke(o is Type ? null : o, args);
+			}
+			catch (TargetInvocationException e) {
+				throw e.InnerException;
+			}
+		}
+
+		/// <summary>
+		/// Answers the next modal dialog of type T that opens, by handing it to the given action
+		/// once it shows.
+		/// </summary>
+		public static void Answer<T>(Action<T> act) where T : Form
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += (s, e) => {
+				T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+				if (f == null) return;
+				timer.Dispose();
+				act(f);
+			};
+			timer.Start();
+		}
+
+		public static void Answer(DialogResult r)
+		{
+			Answer<MyMessageBox>(f => f.DialogResult = r);
+		}
+
+		public static string TempFile(string name, string text)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "are-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string path = Path.Combine(dir, name);
+			if (text != null) File.WriteAllText(path, text);
+			return path;
+		}
+	}
+}

@@ -548,7 +548,9 @@ namespace ARE {
 			if (PrefTool.project_paths.Count > 0 && PrefTool.project_selected == -1) PrefTool.project_selected = 0;
 
 			inhibitClose = false;
-			Close();
+			// Posted, so the second close starts after this cancelled one ends; Mono skips the
+			// closing handler of a close started inside it.
+			BeginInvoke( new MethodInvoker( Close ) );
 		}
 
 		protected override void Dispose( bool disposing ) {

@@ -24,7 +24,7 @@ namespace Sgry.Azuki.WinForms
 		List<byte> classes = new List<byte>(), drawn = new List<byte>();
 		List<string> undoStack = new List<string>(), redoStack = new List<string>();
 		string lastText = "";
-		bool quiet, restoring, colorPending, caretAtBegin;
+		bool quiet, restoring, replacing, colorPending, caretAtBegin;
 
 		public AzukiControl()
 		{
@@ -102,7 +102,7 @@ namespace Sgry.Azuki.WinForms
 		public override string Text
 		{
 			get { return base.Text; }
-			set { base.Text = (value ?? "").Replace("\r\n", "\n"); }
+			set { Replace((value ?? "").Replace("\r\n", "\n")); }
 		}
 
 		public new bool CanUndo { get { return undoStack.Count > 0; } }
@@ -125,7 +125,7 @@ namespace Sgry.Azuki.WinForms
 			from.RemoveAt(from.Count - 1);
 			to.Add(old);
 			restoring = true;
-			base.Text = text;
+			Replace(text);
 			restoring = false;
 			int head = 0;
 			while (head < text.Length && head < old.Length && text[head] == old[head])
@@ -134,17 +134,27 @@ namespace Sgry.Azuki.WinForms
 		}
 
 		/// <summary>
-		/// Keeps the classes in step with the text: the unchanged head and tail keep theirs, and
-		/// new characters start as Normal.
+		/// A whole new text drops all classes and the colours the text box showed.
+		/// </summary>
+		void Replace(string text)
+		{
+			replacing = true;
+			base.Text = text;
+			replacing = false;
+		}
+
+		/// <summary>
+		/// Keeps the classes in step with the text: after an edit the unchanged head and tail keep
+		/// theirs, and new characters start as Normal.
 		/// </summary>
 		protected override void OnTextChanged(EventArgs e)
 		{
 			base.OnTextChanged(e);
 			string text = base.Text;
 			int head = 0, tail = 0;
-			while (head < text.Length && head < lastText.Length && text[head] == lastText[head])
+			while (!replacing && head < text.Length && head < lastText.Length && text[head] == lastText[head])
 				head++;
-			while (tail < text.Length - head && tail < lastText.Length - head
+			while (!replacing && tail < text.Length - head && tail < lastText.Length - head
 				&& text[text.Length - 1 - tail] == lastText[lastText.Length - 1 - tail])
 				tail++;
 			int removed = lastText.Length - head - tail, added = text.Length - head - tail;
@@ -213,6 +223,14 @@ namespace Sgry.Azuki.WinForms
 		internal void SetCharClass(int offset, CharClass klass)
 		{
 			classes[offset] = (byte)klass;
+			ScheduleColors();
+		}
+
+		/// <summary>
+		/// Colours are drawn once the caller's run of changes is over.
+		/// </summary>
+		void ScheduleColors()
+		{
 			if (!colorPending && IsHandleCreated) {
 				colorPending = true;
 				BeginInvoke(new MethodInvoker(ApplyColors));
@@ -234,7 +252,7 @@ namespace Sgry.Azuki.WinForms
 		{
 			for (int i = 0; i < drawn.Count; i++)
 				drawn[i] = UNKNOWN;
-			ApplyColors();
+			ScheduleColors();
 		}
 
 		protected override void OnHandleCreated(EventArgs e)

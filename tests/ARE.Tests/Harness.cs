@@ -91,24 +91,64 @@ namespace ARE.Tests
 		}
 
 		/// <summary>
-		/// Answers the next modal dialog of type T that opens, by handing it to the given action
-		/// once it shows.
+		/// Answers the dialogs that open next, one step each, in the order they open. A step runs
+		/// from the dialog's own message queue, so a step that opens another dialog does not hold
+		/// up the next answer.
 		/// </summary>
-		public static void Answer<T>(Action<T> act) where T : Form
+		public static void Answers(params Action<Form>[] steps)
 		{
+			int next = 0;
+			Form last = null;
 			Timer timer = new Timer { Interval = 50 };
 			timer.Tick += (s, e) => {
-				T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
-				if (f == null) return;
-				timer.Dispose();
-				act(f);
+				Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && !(x is MainWindow));
+				if (f == null || f == last) return;
+				last = f;
+				Action<Form> step = steps[next++];
+				if (next == steps.Length) timer.Dispose();
+				f.BeginInvoke(step, f);
 			};
 			timer.Start();
 		}
 
-		public static void Answer(DialogResult r)
+		public static Action<Form> Result(DialogResult r)
 		{
-			Answer<MyMessageBox>(f => f.DialogResult = r);
+			return f => f.DialogResult = r;
+		}
+
+		/// <summary>
+		/// Types a path into a file dialog and accepts it.
+		/// </summary>
+		public static Action<Form> TypePath(string path)
+		{
+			return f => {
+				f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
+				f.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+			};
+		}
+
+		/// <summary>
+		/// Presses a key on the main window as its key handling sees it.
+		/// </summary>
+		public static bool Key(MainWindow w, Keys keys)
+		{
+			Message m = new Message { Msg = 0x100 };
+			return (bool)Call(w, "ProcessCmdKey", m, keys);
+		}
+
+		public static ToolStripItem Item(ToolStripItemCollection items, CommandType type)
+		{
+			return items.Cast<ToolStripItem>().First(i => type.Equals(i.Tag));
+		}
+
+		/// <summary>
+		/// The colour the editor shows at an offset.
+		/// </summary>
+		public static System.Drawing.Color ColorAt(RichTextBox editor, int offset)
+		{
+			Pump();
+			editor.Select(offset, 1);
+			return editor.SelectionColor;
 		}
 
 		public static string TempFile(string name, string text)

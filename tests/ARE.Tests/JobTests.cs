@@ -338,6 +338,7 @@ namespace ARE.Tests
 			AnalyserClass a = Tab(w).Analyser;
 			ToolStripItemCollection bar = Get<ToolStrip>(a.RegexPanel, "CommandBar").Items;
 			a.RegexPanel.RegexEditor.Text = "ab";
+			a.RegexPanel.ReplaceEditor.Text = "";
 			a.SourceEditor.Text = "ab AB";
 			bar[2].PerformClick();
 			bar[8].PerformClick();
@@ -345,6 +346,9 @@ namespace ARE.Tests
 			Key(w, Keys.F6);
 			Assert.Equal("0 / 2", Status(w, "SL3"));
 			Assert.Equal((3, 5), Selection(a.SourceEditor));
+			// An empty replacement shows as ((null)); the first match from the end selects the last one.
+			Assert.Equal("((null)) ((null))", a.ResultEditor.Text);
+			Assert.Equal((9, 17), Selection(a.ResultEditor));
 
 			a.RegexPanel.RegexEditor.Text = "\\d";
 			Assert.Equal(PrefTool.es_regex.marks[0].fg.ToArgb(), ColorAt(a.RegexPanel.RegexEditor, 0).ToArgb());

@@ -146,13 +146,13 @@ namespace ARE {
 					else if	(a==0x1b && b==0x24 && c==0x40) return true;
 					else if	(a==0x1b && b==0x24 && c==0x42) return true;
 				}
-				else if (n < len-3) {
+				if (n < len-3) {
 					b= bytes[n+1];
 					c= bytes[n+2];
 					d= bytes[n+3];
 					if		(a==0x1b && b==0x24 && c==0x28 && d==0x44) return true;
 				}
-				else if (n < len-5) {
+				if (n < len-5) {
 					b= bytes[n+1];
 					c= bytes[n+2];
 					d= bytes[n+3];

@@ -359,6 +359,23 @@ namespace ARE.Tests
 		}
 
 		[Fact]
+		public void HighlightRulesOfEachKindColourThePattern()
+		{
+			MainWindow w = Window();
+			RegexPanelClass p = Tab(w).Analyser.RegexPanel;
+			string[] rules = { "#keyword,if,i", "#enclosure,<,>,m", "#line,//", "#regex,\\d+", "@n a*c\"", "@ri x.z", "", "#keyword,zz" };
+			PrefTool.es_regex.marks.Clear();
+			for (int i = 0; i < rules.Length; i++)
+				PrefTool.es_regex.marks.Add(new HighlightPair { pattern = rules[i], fg = Color.FromArgb(i + 1, 0, 0) });
+			p.RegexEditor.SetupEditor(PrefTool.es_regex);
+			p.SetRegexEditorHighlighter();
+			p.RegexEditor.Text = "IF ifx <a\nb> 12 abbc XYZ zz // tail";
+			Func<int, int> mark = offset => ColorAt(p.RegexEditor, offset).R;
+			Assert.Equal(new[] { 1, 0, 2, 4, 5, 6, 8, 3 }, new[] { 0, 3, 10, 13, 17, 22, 25, 31 }.Select(mark));
+			Shut(w);
+		}
+
+		[Fact]
 		public void CSharpMenuExpandsThePlaceholdersAndKeepsAnEditedTemplate()
 		{
 			MainWindow w = Window();

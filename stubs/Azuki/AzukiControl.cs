@@ -127,10 +127,16 @@ namespace Sgry.Azuki.WinForms
 			restoring = true;
 			Replace(text);
 			restoring = false;
-			int head = 0;
-			while (head < text.Length && head < old.Length && text[head] == old[head])
-				head++;
+			int head = Head(text, old);
 			SetSelection(head, head);
+		}
+
+		static int Head(string a, string b)
+		{
+			int head = 0;
+			while (head < a.Length && head < b.Length && a[head] == b[head])
+				head++;
+			return head;
 		}
 
 		/// <summary>
@@ -151,9 +157,7 @@ namespace Sgry.Azuki.WinForms
 		{
 			base.OnTextChanged(e);
 			string text = base.Text;
-			int head = 0, tail = 0;
-			while (!replacing && head < text.Length && head < lastText.Length && text[head] == lastText[head])
-				head++;
+			int head = replacing ? 0 : Head(text, lastText), tail = 0;
 			while (!replacing && tail < text.Length - head && tail < lastText.Length - head
 				&& text[text.Length - 1 - tail] == lastText[lastText.Length - 1 - tail])
 				tail++;

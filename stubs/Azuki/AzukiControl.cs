@@ -110,6 +110,22 @@ namespace Sgry.Azuki.WinForms
 		public new void Undo() { Restore(undoStack, redoStack); }
 		public new void Redo() { Restore(redoStack, undoStack); }
 
+		/// <summary>
+		/// The clipboard carries plain text only; the text box's rich text loses braces on its way
+		/// back in.
+		/// </summary>
+		public new void Copy()
+		{
+			if (SelectedText.Length > 0)
+				Clipboard.SetText(SelectedText);
+		}
+
+		public new void Paste()
+		{
+			if (!ReadOnly && Clipboard.ContainsText())
+				SelectedText = Clipboard.GetText().Replace("\r\n", "\n");
+		}
+
 		public void ClearHistory()
 		{
 			undoStack.Clear();
@@ -316,17 +332,20 @@ namespace Sgry.Azuki.WinForms
 		}
 
 		/// <summary>
-		/// Undo and redo go through this control's own history.
+		/// A shortcut of this editor's own menu goes to that menu, and its other keys to this
+		/// control: Mono would hand the shortcut to the first menu of the form that has it.
 		/// </summary>
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			if (keyData == (Keys.Control | Keys.Z)) {
-				Undo();
-				return true;
-			}
-			if (keyData == (Keys.Control | Keys.Y)) {
-				Redo();
-				return true;
+			if (ContextMenuStrip != null) {
+				foreach (ToolStripItem item in ContextMenuStrip.Items) {
+					ToolStripMenuItem menu = item as ToolStripMenuItem;
+					if (menu != null && menu.ShortcutKeys == keyData) {
+						if (menu.Enabled)
+							menu.PerformClick();
+						return true;
+					}
+				}
 			}
 			return base.ProcessCmdKey(ref msg, keyData);
 		}

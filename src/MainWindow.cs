@@ -172,7 +172,8 @@ namespace ARE {
 
 			// Insert, Caps Lock and Num Lock are polled the same way, on change only; the Insert
 			// label shows overwrite while the key is toggled on.
-			// Mono polls only Caps Lock, Num Lock and Scroll Lock and throws for Insert, which then reads as off.
+			// Mono polls only Caps Lock, Num Lock and Scroll Lock and throws for Insert, which then
+			// reads as off.
 			bool ins = false; try { ins = Control.IsKeyLocked( Keys.Insert ); } catch (NotSupportedException) {}
 			if (init || prev_ins != ins) { prev_ins  = ins;  SL5.Text = prev_ins ? "上書" : "挿入"; }
 			if (init || prev_caps != Control.IsKeyLocked( Keys.Capital )) { prev_caps = Control.IsKeyLocked( Keys.Capital );  SL6.Visible = prev_caps; }

@@ -63,14 +63,7 @@ namespace ARE.Tests
 
 		public static T Get<T>(object o, string name)
 		{
-			Type t = o as Type ?? o.GetType();
-			for (; t != null; t = t.BaseType) {
-				FieldInfo f = t.GetField(name, ANY);
-				if (f != null) return (T)f.GetValue(o is Type ? null : o);
-				PropertyInfo p = t.GetProperty(name, ANY);
-				if (p != null) return (T)p.GetValue(o is Type ? null : o);
-			}
-			throw new MissingMemberException(name);
+			return (T)o.GetType().GetField(name, ANY).GetValue(o);
 		}
 
 		public static void Set(object o, string name, object value)

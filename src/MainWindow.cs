@@ -522,6 +522,8 @@ namespace ARE {
 				DoCommand( CommandType.Create );
 			}
 			else {
+				// Cleared first, so that the tab is shown again where a closed first tab was selected.
+				TC0.SelectedIndex = -1;
 				TC0.SelectedTab = old_tp;
 			}
 			OnEnableCloseTabsButton();

@@ -70,6 +70,8 @@ namespace ARE
 
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
+			// Selects the clicked tab where the control does not do it natively (Mono).
+			base.OnMouseDown(e);
 			for (var i = 0; i < TabPages.Count; i++)
 			{
 				var rect = GetTabRect(i);
@@ -88,7 +90,9 @@ namespace ARE
 						// A new document is always created when the last tab closes, so the
 						// control never stays empty.
 						if (TabPages.Count == 0) main.DoCommand(CommandType.Create);
-						// Selects the tab left of the closed one, or the first tab.
+						// Selects the tab left of the closed one, or the first tab; clearing the
+						// selection first makes that a change where the closed tab was the first.
+						SelectedIndex = -1;
 						SelectedIndex = Math.Max(0, i - 1);
 						this.ResumeLayout();
 					}
@@ -126,6 +130,7 @@ namespace ARE
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
+			base.OnMouseUp(e);
 			if (draggedTab != null)
 			{
 				draggedTab = null;

@@ -307,6 +307,40 @@ namespace ARE.Tests
 		}
 
 		[Fact]
+		public void ClickingATabSelectsItAndClosingTheSelectedFirstTabShowsTheNext()
+		{
+			MainWindow w = Window();
+			string dir = Path.GetDirectoryName(TempFile("x", null));
+			Call(w, "OpenProjects", (object)new[] { CopySample(dir, "a.ARD"), CopySample(dir, "b.ARD") });
+			Action<int, int> click = (index, fromRight) => {
+				Rectangle r = Tabs(w).GetTabRect(index);
+				Call(Tabs(w), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, r.Right - fromRight, r.Top + r.Height / 2, 0));
+				Call(Tabs(w), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, r.Right - fromRight, r.Top + r.Height / 2, 0));
+				Pump();
+			};
+			Action<string> shows = name => {
+				Assert.Equal(name, Tab(w).Text);
+				Assert.True(Tab(w).Visible);
+				Assert.StartsWith(name + " / ", w.Text);
+				Assert.Contains(name, Status(w, "SL1"));
+			};
+			click(1, 30);
+			shows("a");
+			click(0, 30);
+			shows("sample");
+
+			// The close box of the selected first tab, then Ctrl+Alt+T on b with the first tab asking.
+			click(0, 10);
+			shows("a");
+			Tab(w).Analyser.SourceEditor.Text = "changed a";
+			click(1, 30);
+			Answers(Result(DialogResult.No));
+			Key(w, Keys.T | Keys.Control | Keys.Alt);
+			shows("b");
+			Shut(w);
+		}
+
+		[Fact]
 		public void OptionsReplaceTheEditorSetsAndOpenTabsTakeThemUp()
 		{
 			MainWindow w = Window();

@@ -48,8 +48,7 @@ namespace ARE {
 		}
 
 		/// <summary>
-		/// Returns 0 (equal) when the order is None or no mode is set for the column, so the list
-		/// keeps its order.
+		/// Returns 0 (equal) when the order is None or no mode is set for the column.
 		/// </summary>
 		int IComparer.Compare(object x, object y) {
 			int		ans= 0;

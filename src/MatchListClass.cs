@@ -139,6 +139,23 @@ namespace ARE
 			}
 		}
 
+		/// <summary>
+		/// A shortcut of this list's own menu goes to that menu, as the focused control's menu
+		/// takes it in .NET; Mono would hand it to the first menu of the form that has it.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			foreach (ToolStripItem item in ContextMenuStrip.Items)
+			{
+				if (item is ToolStripMenuItem menu && menu.ShortcutKeys == keyData)
+				{
+					if (menu.Enabled) menu.PerformClick();
+					return true;
+				}
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
+
 		protected override void OnMouseHover(EventArgs e)
 		{
 			if (EnableFocus() && !Focused) Focus();
@@ -307,11 +324,10 @@ namespace ARE
 			BeginUpdate();
 			foreach (ListViewItem item in Items)
 			{
-				// Column 2 is the group number; the colour cycles through the marks, e.g. with 4
-				// marks group 5 uses mark 1.
+				// Column 2 is the group number.
 				if (int.TryParse(item.SubItems[2].Text, out var i))
 				{
-					i = (i % PrefTool.es_source.marks.Count);
+					i = MarkIndex(i);
 					if (enable_color)
 					{
 						item.BackColor = PrefTool.es_source.BG(PrefTool.es_source.marks[i].bg);
@@ -327,6 +343,16 @@ namespace ARE
 			EndUpdate();
 		}
 
+		/// <summary>
+		/// The mark of a group as the source editor colours it: the first for the whole match, and
+		/// the others in turn for groups 1 and up, e.g. with 4 marks group 4 uses mark 1.
+		/// </summary>
+		private static int MarkIndex(int group)
+		{
+			var max = PrefTool.es_source.marks.Count - 1;
+			return (group == 0 || max < 1) ? 0 : 1 + (group - 1) % max;
+		}
+
 		// Set Sort icon in Header
 		private void SetSort(int inColumn, SortOrder inOrder)
 		{
@@ -335,6 +361,7 @@ namespace ARE
 			// SortOrder.None keeps the sorter's current order, so a header click leaves the
 			// direction to the sorter.
 			if (inOrder != SortOrder.None) sorter.Order = inOrder;
+			ListViewItemSorter = sorter;
 			Sort();
 			// The previous column is passed so its header arrow can be cleared.
 			SetSortIcons(col, sorter.Column, sorter.Order);
@@ -346,6 +373,9 @@ namespace ARE
 			// it.
 			SetSortIcons(sorter.Column, -1, SortOrder.None);
 			sorter.Reset();
+			// Unsorted rows keep the order they are added in only without a sorter: one answering
+			// 0 for every pair may still reorder them (Mono's sort is not stable).
+			ListViewItemSorter = null;
 		}
 
 		private void SetSortIcons(int inPrev, int inNew, SortOrder inOrder)
@@ -438,7 +468,8 @@ namespace ARE
 			if (SelectedItems.Count > 0)
 			{
 				var item = SelectedItems[0];
-				if (int.TryParse(item.SubItems[1].Text, out var m)) SelectAndScroll2(m);
+				// The Tag holds the zero-based match number; the text is offset by base_index.
+				SelectAndScroll2((int)item.SubItems[1].Tag);
 			}
 		}
 
@@ -474,7 +505,7 @@ namespace ARE
 					// Unnamed groups report their number as the name; those get the blank name
 					// instead.
 					if (gname == i.ToString()) gname = Constants.NLSPC;
-					var index = (i % PrefTool.es_source.marks.Count);
+					var index = MarkIndex(i);
 					for (var j = 0; j < group.Captures.Count; j++)
 					{
 						var capture = group.Captures[j];

@@ -517,5 +517,51 @@ namespace ARE.Tests
 			Assert.Equal((16, 26), Selection(a.ResultEditor));
 			Shut(w);
 		}
+
+		[Fact]
+		public void MatchListKeepsMatchOrderTakesItsShortcutsAndJumpsWithEitherBase()
+		{
+			MainWindow w = Window();
+			AnalyserClass a = Tab(w).Analyser;
+			MatchListClass list = a.MatchList;
+			a.RegexPanel.RegexEditor.Text = @"(?<key>\w+)=((\d)+)";
+			a.RegexPanel.ReplaceEditor.Text = "<${key}:$1>";
+			a.SourceEditor.Text = "a=1 bb=22 c=333\nd=4 e=5 f=6 g=7 h=8 i=9 j=10\nlongname=123456789012345678901234567890";
+			Key(w, Keys.F6);
+			var order = Regex.Matches(a.SourceEditor.Text, a.RegexPanel.RegexEditor.Text).Cast<Match>().SelectMany((m, k) => m.Groups.Cast<Group>()
+				.SelectMany((g, i) => g.Captures.Cast<Capture>().Select((c, j) => $"{k} {i} {j}")));
+			Assert.Equal(order, list.Items.Cast<ListViewItem>().Select(r => $"{r.SubItems[1].Text} {r.SubItems[2].Text} {r.SubItems[3].Text}"));
+
+			// Numbered from 1, the row of the third match still jumps to its replacement.
+			Key(w, Keys.B | Keys.Control);
+			list.SelectedItems.Clear();
+			list.Items.Cast<ListViewItem>().First(r => r.SubItems[7].Text == "c=333").Selected = true;
+			Call(list, "OnKeyUp", new KeyEventArgs(Keys.Enter | Keys.Shift));
+			(int begin, int end) = Selection(a.ResultEditor);
+			Assert.Equal("<c:333>", a.ResultEditor.Text.Substring(begin, end - begin));
+
+			// The list's shortcuts act on the list.
+			Clipboard.SetText("-");
+			string pattern = a.RegexPanel.RegexEditor.Text;
+			Func<Keys, bool> press = keys => (bool)Call(list, "ProcessCmdKey", new Message { Msg = 0x100 }, keys);
+			Assert.True(press(Keys.A | Keys.Control));
+			Assert.Equal(list.Items.Count, list.SelectedItems.Count);
+			list.OnEnableMenus();
+			press(Keys.C | Keys.Control);
+			Assert.Equal(string.Join(Environment.NewLine, list.Items.Cast<ListViewItem>().Select(r => r.SubItems[7].Text)), Clipboard.GetText());
+			press(Keys.C | Keys.Control | Keys.Shift);
+			Assert.Contains("\t3\t0\t1\t10\t5\t\tc=333", Clipboard.GetText());
+			press(Keys.M | Keys.Control);
+			Assert.True(list.enable_color);
+			Assert.Equal(pattern, a.RegexPanel.RegexEditor.Text);
+
+			// Synced rows take the colour that the source editor gives their group.
+			a.RegexPanel.RegexEditor.Text = "(a)(b)(c)(d)(e)";
+			a.SourceEditor.Text = "abcde.";
+			Key(w, Keys.F6);
+			foreach (ListViewItem row in list.Items.Cast<ListViewItem>().Skip(1))
+				Assert.Equal(ColorAt(a.SourceEditor, int.Parse(row.SubItems[4].Text)).ToArgb(), row.ForeColor.ToArgb());
+			Shut(w);
+		}
 	}
 }

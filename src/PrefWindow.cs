@@ -529,9 +529,9 @@ namespace ARE {
 					T2.ReadOnly = T1.ReadOnly = true;
 				}
 			} else {
-				// With no selection every colour and order button is disabled, so the handlers
+				// With no selection every button that acts on a row is disabled, so the handlers
 				// that read SelectedItems[0] cannot run without a row.
-				B1.Enabled = B2.Enabled = B5.Enabled = B6.Enabled = B7.Enabled = false;
+				B1.Enabled = B2.Enabled = B4.Enabled = B5.Enabled = B6.Enabled = B7.Enabled = false;
 				T1.Text = T2.Text = Constants.NLSPC;
 				T1.ForeColor = DefaultForeColor;
 				T1.BackColor = DefaultBackColor;

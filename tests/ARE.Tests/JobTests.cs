@@ -366,6 +366,32 @@ namespace ARE.Tests
 		}
 
 		[Fact]
+		public void OptionsDuplicateOnlyASelectedHighlightRow()
+		{
+			MainWindow w = Window();
+			bool afterDelete = true, withRow = false;
+			int added = 0;
+			Answers(f => {
+				ListView rows = Get<ListView>(f, "LV");
+				Button duplicate = Get<Button>(f, "B4");
+				Call(f, "SelectListItem", rows.Items.Count - 1);
+				Get<Button>(f, "B5").PerformClick();
+				afterDelete = duplicate.Enabled;
+				Call(f, "SelectListItem", rows.Items.Count - 1);
+				withRow = duplicate.Enabled;
+				added = rows.Items.Count;
+				duplicate.PerformClick();
+				added = rows.Items.Count - added;
+				f.DialogResult = DialogResult.Cancel;
+			});
+			Key(w, Keys.F1);
+			Assert.False(afterDelete);
+			Assert.True(withRow);
+			Assert.Equal(1, added);
+			Shut(w);
+		}
+
+		[Fact]
 		public void OptionButtonsReachTheRegexAndHighlightTurnsOff()
 		{
 			MainWindow w = Window();

@@ -13,7 +13,8 @@ namespace ARE
 		public ResultEditorClass()
 		{
 			ranges = new List<Range>();
-			rex_replace = new Regex(string.Format(Constants.RPLFMT, "(.*?)"));
+			// Singleline, so that a replacement holding a line break is found too.
+			rex_replace = new Regex(string.Format(Constants.RPLFMT, "(.*?)"), RegexOptions.Singleline);
 		}
 
 		public void Setup()

@@ -289,7 +289,8 @@ namespace Sgry.Azuki.WinForms
 
 		/// <summary>
 		/// Recolours each run of characters whose class differs from what they show, leaving the
-		/// user's selection where it was.
+		/// user's selection where it was. A run stops before a line break, which is not coloured:
+		/// the text box colours one character too many for a selection across a line break.
 		/// </summary>
 		void ApplyColors()
 		{
@@ -303,12 +304,13 @@ namespace Sgry.Azuki.WinForms
 			bool changed = false;
 			quiet = true;
 			for (int i = 0; i < classes.Count; ) {
-				if (classes[i] == drawn[i]) {
+				if (classes[i] == drawn[i] || lastText[i] == '\n') {
+					drawn[i] = classes[i];
 					i++;
 					continue;
 				}
 				int j = i;
-				while (j < classes.Count && classes[j] == classes[i] && classes[j] != drawn[j])
+				while (j < classes.Count && classes[j] == classes[i] && classes[j] != drawn[j] && lastText[j] != '\n')
 					drawn[j++] = classes[i];
 				Color fore, back;
 				colorScheme.GetColor((CharClass)classes[i], out fore, out back);

@@ -131,6 +131,23 @@ namespace ARE.Tests
 		}
 
 		[Fact]
+		public void ResultMarksReplacementsThatSpanLines()
+		{
+			MainWindow w = Window();
+			AnalyserClass a = Tab(w).Analyser;
+			a.RegexPanel.RegexEditor.Text = "b";
+			a.RegexPanel.ReplaceEditor.Text = "x\ny";
+			a.SourceEditor.Text = "abc abc";
+			Key(w, Keys.F6);
+			Assert.Equal("ax\nyc ax\nyc", a.ResultEditor.Text);
+			Assert.Equal(PrefTool.es_result.marks[0].fg.ToArgb(), ColorAt(a.ResultEditor, 9).ToArgb());
+			Assert.Equal(PrefTool.es_result.text.fg.ToArgb(), ColorAt(a.ResultEditor, 4).ToArgb());
+			Key(w, Keys.OemPeriod | Keys.Control);
+			Assert.Equal((7, 10), Selection(a.ResultEditor));
+			Shut(w);
+		}
+
+		[Fact]
 		public void StepsWrapAtBothEndsTheBaseRenumbersAndResetClears()
 		{
 			MainWindow w = Window();

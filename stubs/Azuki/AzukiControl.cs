@@ -185,6 +185,10 @@ namespace Sgry.Azuki.WinForms
 				unknown[i] = UNKNOWN;
 			classes.InsertRange(head, new byte[added]);
 			drawn.InsertRange(head, unknown);
+			// New text joins the format run of the character before it, and colouring the new text
+			// alone may recolour that character too, so it is drawn again.
+			if (head > 0)
+				drawn[head - 1] = UNKNOWN;
 			if (!restoring) {
 				undoStack.Add(lastText);
 				redoStack.Clear();

@@ -1,13 +1,14 @@
 // Stand-in for the Azuki editor component (Sgry.Azuki): the rule-based highlighter, written from
 // this program's calls alone.
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace Sgry.Azuki.Highlighter
 {
 	/// <summary>
-	/// Gives characters a class by rules: enclosures and line highlights first, then keywords as
-	/// whole words, and last regular expressions, whose matches win over the rest.
+	/// Gives characters a class by rules, tried in the order they were added at each position:
+	/// the first that matches there takes its text, and the scan goes on after it.
 	/// </summary>
 	public class KeywordHighlighter
 	{
@@ -21,7 +22,7 @@ namespace Sgry.Azuki.Highlighter
 			public char escape;
 		}
 
-		List<Rule> enclosures = new List<Rule>(), keywords = new List<Rule>(), regexes = new List<Rule>();
+		List<Rule> rules = new List<Rule>();
 
 		public void AddKeywordSet(string[] keywords, CharClass klass)
 		{
@@ -30,7 +31,7 @@ namespace Sgry.Azuki.Highlighter
 
 		public void AddKeywordSet(string[] keywords, CharClass klass, bool ignoreCase)
 		{
-			this.keywords.Add(new Rule { words = keywords, klass = klass, ignoreCase = ignoreCase });
+			rules.Add(new Rule { words = keywords, klass = klass, ignoreCase = ignoreCase });
 		}
 
 		public void AddEnclosure(string openPair, string closePair, CharClass klass, bool multiline)
@@ -40,7 +41,7 @@ namespace Sgry.Azuki.Highlighter
 
 		public void AddEnclosure(string openPair, string closePair, CharClass klass, bool multiline, char escapeChar, bool ignoreCase)
 		{
-			enclosures.Add(new Rule { open = openPair, close = closePair, klass = klass, multiline = multiline, escape = escapeChar, ignoreCase = ignoreCase });
+			rules.Add(new Rule { open = openPair, close = closePair, klass = klass, multiline = multiline, escape = escapeChar, ignoreCase = ignoreCase });
 		}
 
 		public void AddLineHighlight(string openPair, CharClass klass)
@@ -50,12 +51,12 @@ namespace Sgry.Azuki.Highlighter
 
 		public void AddLineHighlight(string openPair, CharClass klass, bool ignoreCase)
 		{
-			enclosures.Add(new Rule { open = openPair, klass = klass, ignoreCase = ignoreCase });
+			rules.Add(new Rule { open = openPair, klass = klass, ignoreCase = ignoreCase });
 		}
 
 		public void AddRegex(Regex regex, CharClass klass)
 		{
-			regexes.Add(new Rule { regex = regex, klass = klass });
+			rules.Add(new Rule { regex = regex, klass = klass });
 		}
 
 		public void AddRegex(string regex, bool ignoreCase, CharClass klass)
@@ -65,41 +66,60 @@ namespace Sgry.Azuki.Highlighter
 
 		internal void Highlight(string text, List<byte> classes)
 		{
+			// The matches of each regular expression in text order, dropped as the scan passes them.
+			var found = new Dictionary<Rule, Queue<Match>>();
+			foreach (Rule r in rules) {
+				if (r.regex != null)
+					found[r] = new Queue<Match>(r.regex.Matches(text).Cast<Match>().OrderBy(m => m.Index));
+			}
 			for (int pos = 0; pos < text.Length; ) {
 				int end = -1;
 				CharClass klass = CharClass.Normal;
-				foreach (Rule r in enclosures) {
-					if (StartsAt(text, pos, r.open, r.ignoreCase)) {
-						end = (r.close == null) ? LineEnd(text, pos) : CloseEnd(text, pos + r.open.Length, r);
+				foreach (Rule r in rules) {
+					end = (r.regex != null) ? RegexEnd(found[r], pos) : (r.words != null) ? KeywordEnd(text, pos, r) : EnclosureEnd(text, pos, r);
+					if (end > pos) {
 						klass = r.klass;
 						break;
 					}
 				}
-				if (end < 0 && (pos == 0 || !IsWordChar(text[pos - 1]) || !IsWordChar(text[pos]))) {
-					foreach (Rule r in keywords) {
-						foreach (string w in r.words) {
-							int e = pos + w.Length;
-							if (w.Length > 0 && e > end && StartsAt(text, pos, w, r.ignoreCase)
-								&& (e == text.Length || !IsWordChar(w[w.Length - 1]) || !IsWordChar(text[e]))) {
-								end = e;
-								klass = r.klass;
-							}
-						}
-					}
-				}
-				if (end < 0) {
+				if (end <= pos) {
 					classes[pos++] = 0;
 					continue;
 				}
 				for (; pos < end; pos++)
 					classes[pos] = (byte)klass;
 			}
-			foreach (Rule r in regexes) {
-				foreach (Match m in r.regex.Matches(text)) {
-					for (int i = m.Index; i < m.Index + m.Length; i++)
-						classes[i] = (byte)r.klass;
-				}
+		}
+
+		static int RegexEnd(Queue<Match> matches, int pos)
+		{
+			while (matches.Count > 0 && matches.Peek().Index < pos)
+				matches.Dequeue();
+			return (matches.Count > 0 && matches.Peek().Index == pos) ? pos + matches.Peek().Length : -1;
+		}
+
+		/// <summary>
+		/// The longest word of the set that starts a word at pos and ends one.
+		/// </summary>
+		static int KeywordEnd(string text, int pos, Rule r)
+		{
+			int end = -1;
+			if (pos > 0 && IsWordChar(text[pos - 1]) && IsWordChar(text[pos]))
+				return end;
+			foreach (string w in r.words) {
+				int e = pos + w.Length;
+				if (w.Length > 0 && e > end && StartsAt(text, pos, w, r.ignoreCase)
+					&& (e == text.Length || !IsWordChar(w[w.Length - 1]) || !IsWordChar(text[e])))
+					end = e;
 			}
+			return end;
+		}
+
+		static int EnclosureEnd(string text, int pos, Rule r)
+		{
+			if (!StartsAt(text, pos, r.open, r.ignoreCase))
+				return -1;
+			return (r.close == null) ? LineEnd(text, pos) : CloseEnd(text, pos + r.open.Length, r);
 		}
 
 		static bool IsWordChar(char c)

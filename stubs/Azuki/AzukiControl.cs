@@ -117,7 +117,7 @@ namespace Sgry.Azuki.WinForms
 		public new void Copy()
 		{
 			if (SelectedText.Length > 0)
-				Clipboard.SetText(SelectedText);
+				Clipboard.SetDataObject(SelectedText);
 		}
 
 		public new void Paste()

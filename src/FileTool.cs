@@ -229,14 +229,14 @@ namespace ARE {
 				if (n < len-1) {
 					b= bytes[n+1];
 					if ((a >= 0xa1 && a <= 0xfe) &&	// 漢字
-						(b >= 0xa1 && a <= 0xfe))
+						(b >= 0xa1 && b <= 0xfe))
 					{
 						n+= 2;
 						hitEUC+= 2;
 						continue;
 					}
 					else if (a == 0x8e &&			// カタカナ(ライン)
-						(b >= 0xa1 && a <= 0xdf))
+						(b >= 0xa1 && b <= 0xdf))
 					{
 						n+= 2;
 						hitEUC+= 2;
@@ -261,7 +261,8 @@ namespace ARE {
 		}
 
 		/// <summary>
-		/// existsBOM is set when EF BB BF is met at any position, not only at the start.
+		/// existsBOM is set only when EF BB BF is met at the start; one later in the text is a
+		/// character.
 		/// </summary>
 		private static bool IsUTF8(byte[] bytes, out int hitUTF8, out bool existsBOM) {
 			int	len= bytes.Length;
@@ -287,14 +288,14 @@ namespace ARE {
 					else if (n < len-2) {
 						c= bytes[n+2];
 						if (a == 0xef && b == 0xbb && c == 0xbf) {	// BOM
-							existsBOM= true;
+							if (n == 0) existsBOM= true;
 							n+= 3;
 							hitUTF8+= 3;
 							continue;
 						}
 						else if (a >= 0xe0 && a <= 0xef &&	// 3byte文字
 							b >= 0x80 && b <= 0xbf &&
-							c >= 0x80 && b <= 0xbf)
+							c >= 0x80 && c <= 0xbf)
 						{
 							n+= 3;
 							hitUTF8+= 3;
@@ -304,8 +305,8 @@ namespace ARE {
 							d= bytes[n+3];
 							if (a >= 0xf0 && a <= 0xf7 &&	// 4byte文字
 								b >= 0x80 && b <= 0xbf &&
-								c >= 0x80 && b <= 0xbf &&
-								d >= 0x80 && b <= 0xbf)
+								c >= 0x80 && c <= 0xbf &&
+								d >= 0x80 && d <= 0xbf)
 							{
 								n+= 4;
 								hitUTF8+= 4;

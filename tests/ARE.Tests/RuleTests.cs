@@ -16,6 +16,7 @@ namespace ARE.Tests
 		[InlineData(new byte[] { 0x1b, 0x24, 0x28, 0x44, 0x21, 0x21 }, 7)]	// JIS X 0212 escape
 		[InlineData(new byte[] { 0xc2, 0xa9 }, 6)]							// UTF-8 and EUC score alike
 		[InlineData(new byte[] { 0x41, 0x42 }, 6)]							// ASCII
+		[InlineData(new byte[] { 0x61, 0xef, 0xbb, 0xbf, 0xe3, 0x81, 0x82 }, 1)]	// a mark inside the text is no BOM
 		[InlineData(new byte[0], 6)]
 		public void EncodingDetection(byte[] bytes, int index)
 		{

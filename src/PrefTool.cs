@@ -270,7 +270,7 @@ namespace ARE
 						GetInt32(ref csharp_menu_max_length, "max", e);
 						GetBoolean(ref csharp_ed_wrap, "wrap", e);
 						XmlElement g;// template
-						if ((g = e["template"]) != null) csharp_menu_template = g.InnerText;
+						if ((g = e["template"]) != null) csharp_menu_template = UnescapeCData(g.InnerText);
 						Load(e, "editor", es_template);
 					}
 					// projects
@@ -491,7 +491,7 @@ namespace ARE
 			xw.WriteAttributeString("wrap", csharp_ed_wrap.ToString());
 			// template
 			xw.WriteStartElement("template");
-			xw.WriteCData(csharp_menu_template);
+			xw.WriteCData(EscapeCData(csharp_menu_template));
 			xw.WriteEndElement();
 			Save(xw, "editor", es_template);
 			xw.WriteEndElement();
@@ -811,7 +811,7 @@ namespace ARE
 			bool res = false;
 			try {
 				// XPの素のrgbを#付きの形式に判定し直す
-				if(!inText.StartsWith("#") && Regex.IsMatch(inText, @"^[0-9a-f]{3,6}", RegexOptions.IgnoreCase)) inText = "#" + inText;
+				if(!inText.StartsWith("#") && Regex.IsMatch(inText, @"^[0-9a-f]{3,6}$", RegexOptions.IgnoreCase)) inText = "#" + inText;
 
 				val = ColorTranslator.FromHtml(inText);
 				res = true;
@@ -828,9 +828,9 @@ namespace ARE
 
 		public static string[] Unpack(string inText)
 		{
-			// Empty entries are dropped, so the blank slots CPack writes for empty colours
-			// disappear and the later colours move forward.
-			return inText.Split(Constants.SCLN.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+			// Empty entries are kept, so the blank slots CPack writes for empty colours stay in
+			// place and the later colours keep their positions.
+			return inText.Split(Constants.SCLN.ToCharArray(), StringSplitOptions.None);
 		}
 
 		private static string IPack(int[] inArray)

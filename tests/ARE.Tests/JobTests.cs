@@ -473,11 +473,15 @@ namespace ARE.Tests
 			Assert.Equal("var rex = new Regex(@\"a\"\"b\", RegexOptions.IgnoreCase | RegexOptions.Multiline);\r\nvar m = rex.Match(input);",
 				copy("var rex = new Regex({patternQ}, {options});\\r\\nvar m = rex.Match(input);"));
 
-			Answers(f => { ((CSharpWindow)f).Editor.Text = "Regex.IsMatch(s, {patternQ})"; f.Close(); }, Result(DialogResult.Yes));
+			const string edited = "Regex.IsMatch(s, {patternQ}) // a[b[0]]>c";
+			Answers(f => { ((CSharpWindow)f).Editor.Text = edited; f.Close(); }, Result(DialogResult.Yes));
 			menu[0].PerformClick();
-			Assert.Equal("Regex.IsMatch(s, {patternQ})", PrefTool.csharp_menu_template);
+			Assert.Equal(edited, PrefTool.csharp_menu_template);
 			Assert.Equal(3, menu.Count);
-			Assert.Equal("Regex.IsMatch(s, @\"a\"\"b\")", copy("Regex.IsMatch(s, {patternQ})"));
+			Assert.Equal("Regex.IsMatch(s, @\"a\"\"b\") // a[b[0]]>c", copy(edited));
+			PrefTool.Save();
+			Assert.True(PrefTool.Setup());
+			Assert.Equal(edited, PrefTool.csharp_menu_template);
 			Shut(w);
 		}
 

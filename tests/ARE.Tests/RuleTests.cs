@@ -1,5 +1,7 @@
 using System.Collections;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using static ARE.Tests.Harness;
@@ -31,11 +33,15 @@ namespace ARE.Tests
 			System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
 			string pref = Path.Combine(dir, "ARE", "ARE.XML");
 			Directory.CreateDirectory(Path.GetDirectoryName(pref));
-			File.WriteAllText(pref, "<pref id='ARE' version='0.1'><Window2 W='777' /></pref>");
+			File.WriteAllText(pref, "<pref id='ARE' version='0.1'><Window2 W='777' /><TabPage bg='#FF0000;;#0000FF' /></pref>");
 			Assert.True(PrefTool.Setup());
 			Assert.Equal(777, PrefTool.win_size.Width);
 			Assert.Equal(700, PrefTool.win_size.Height);
 			Assert.Equal(Constants.ColumnNames.Length, PrefTool.list_columns.Length);
+			// An empty tab colour keeps its slot, also through a save.
+			PrefTool.Save();
+			Assert.True(PrefTool.Setup());
+			Assert.Equal(new[] { Color.Red.ToArgb(), 0, Color.Blue.ToArgb() }, PrefTool.tabColors.Select(c => c.ToArgb()));
 
 			File.WriteAllText(pref, "<pref id='ARE'");
 			int boxes = 0;

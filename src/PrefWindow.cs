@@ -278,7 +278,7 @@ namespace ARE {
 				item.Remove();
 				if (nowSet.marks_type == Marks_Types.Source) {
 					// Deleting the last row needs no renumbering.
-					if (selIndex < LV.Items.Count - 1) {
+					if (selIndex < LV.Items.Count) {
 						// グループ１以下をグループ番号で振りなおす
 						for (int i = selIndex; i < LV.Items.Count; i++) {
 							// Group titles are positional, so the rows after a deleted one are

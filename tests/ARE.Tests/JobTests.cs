@@ -364,17 +364,28 @@ namespace ARE.Tests
 			AnalyserClass a = Tab(w).Analyser;
 			EditorSet source = PrefTool.es_source;
 			a.RegexPanel.RegexEditor.Text = "abc|d";
+			string lastGroup = null;
+			bool groupsEdited = false;
 			Answers(f => {
 				ComboBox menu = Get<ComboBox>(f, "MENU");
 				menu.SelectedIndex = 2;
 				CheckBox lines = Get<CheckBox>(f, "C8");
 				lines.Checked = !lines.Checked;
+				// Deleting the group before the last renumbers the last.
+				ListView rows = Get<ListView>(f, "LV");
+				Call(f, "SelectListItem", rows.Items.Count - 2);
+				Get<Button>(f, "B5").PerformClick();
+				lastGroup = rows.Items[rows.Items.Count - 1].Text;
+				groupsEdited = ((PrefWindow)f).cedited;
 				menu.SelectedIndex = 0;
 				Call(f, "SelectListItem", 10);
 				Get<TextBox>(f, "T2").Text = "#keyword,abc";
 				Get<Button>(f, "GB1").PerformClick();
 			});
 			Key(w, Keys.F1);
+			Assert.Equal("グループ文字列 2", lastGroup);
+			Assert.True(groupsEdited);
+			Assert.Equal(source.marks.Count - 1, PrefTool.es_source.marks.Count);
 			Assert.NotSame(source, PrefTool.es_source);
 			Assert.Equal(!source.sw_lnum, a.SourceEditor.ShowsLineNumber);
 			Assert.Equal("#keyword,abc", ((HighlightPair)PrefTool.es_regex.marks[0]).pattern);

@@ -422,7 +422,7 @@ namespace ARE {
 			// as a failure.
 			OpenFiles = (string path) => {
 				if (FileTool.IsFolder( path )) {
-					foreach (string e in Directory.GetFiles( path )) {
+					foreach (string e in Directory.GetFileSystemEntries( path )) {
 						OpenFiles.Invoke( e );
 					}
 				}

@@ -70,12 +70,13 @@ namespace ARE
 											ef = usl[i];
 									}
 								bool multiline = sf.ToLower().Contains("m");
+								bool icase = sf.ToLower().Contains("i");
 								if( ef.Length > 0 ) {
-									bool icase = sf.ToLower().Contains("i");
 									AddEnclosure( usl[0], usl[1], cc,
 										multiline, ef[0], icase );
 								} else
-									AddEnclosure( usl[0], usl[1], cc, multiline );
+									AddEnclosure( usl[0], usl[1], cc,
+										multiline, '\0', icase );
 							}
 							break;
 						case "line":			// 行単位

@@ -48,7 +48,10 @@ namespace ARE
 			var tp = TabPages[e.Index];
 
 			var bounds = GetTabRect(e.Index);
-			e.Graphics.FillRectangle(e.Index == SelectedIndex ? new SolidBrush(tp.BackColor) : Brushes.LightGray, bounds);
+			using (var brush = new SolidBrush(e.Index == SelectedIndex ? tp.BackColor : Color.LightGray))
+			{
+				e.Graphics.FillRectangle(brush, bounds);
+			}
 
 			bounds.Inflate(-2, -2);
 			if (e.Index == highlightTabIndex)
@@ -76,9 +79,8 @@ namespace ARE
 			{
 				var rect = GetTabRect(i);
 				rect.Inflate(-2, -2);
-				// Close box uses the same deflated rectangle as drawing, though without the
-				// 3-pixel right inset used when drawing.
-				var closeRect = new Rectangle(rect.Right - closeImage.Width, rect.Top + (rect.Height - closeImage.Height) / 2, closeImage.Width, closeImage.Height);
+				// Close box uses the same deflated rectangle and 3-pixel right inset as drawing.
+				var closeRect = new Rectangle(rect.Right - (closeImage.Width + 3), rect.Top + (rect.Height - closeImage.Height) / 2, closeImage.Width, closeImage.Height);
 				if (closeRect.Contains(e.Location))
 				{
 					var main = (MainWindow)FindForm();
@@ -122,6 +124,8 @@ namespace ARE
 					string mes;
 					// DoDragDrop blocks until the drop ends; its result picks the status message.
 					var eff = this.DoDragDrop(draggedTab, DragDropEffects.Move);
+					// The drop consumes the button release, so the drag ends here.
+					draggedTab = null;
 					if (eff == DragDropEffects.Move) mes = "完了"; else mes = "中止";
 					main.OnDispMessage("ドロップ"+mes);
 				}
